@@ -1,0 +1,28 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using com.ootii.Messages;
+
+public class ParticleManager : MonoBehaviour
+{
+    public GameObject prefabs;
+    IEnumerator coroutine;
+    void Awake()
+    {
+        MessageDispatcher.AddListener("OnParticle", OnParticle, true);
+    }
+
+    
+    void OnParticle(IMessage rMessage)
+    {
+
+        Vector3 pos = (Vector3)rMessage.Data;
+        GameObject obj = (GameObject)GameObjectUtil.Instantiate(prefabs, pos);
+    }
+
+    void OnDisable()
+    {
+        MessageDispatcher.RemoveListener("OnParticle", OnParticle, true);
+        GameObjectUtil.clearAll();
+    }
+}
