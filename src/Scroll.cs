@@ -35,6 +35,7 @@ public class Scroll : MonoBehaviour
 
 
         MessageDispatcher.SendMessage(this, "OnUpdateTickerData", 0, 1);
+        StartCoroutine(OnUpdateTextRunning());
     }
 
 

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 
-public class TmproAnimBonus : MonoBehaviour
+public class TmproAnimBonus : MonoBehaviour, IRecyle
 {
     public float moveDis;
     public float timeMove;
@@ -16,7 +16,19 @@ public class TmproAnimBonus : MonoBehaviour
 
      void OnCompleteAnim()
     {
-        Destroy(this.gameObject);
+        GameObjectUtil.Destroy(this.gameObject);
+        isStopped = true;
+    }
+
+    public void Restart()
+    {
+        transform.DOKill();
+        Awake();
+    }
+
+    public void Shutdown()
+    {
+        transform.DOKill();
         isStopped = true;
     }
 }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GeneratorScript : MonoBehaviour
+{
+    public double earningsPerCycle;
+}

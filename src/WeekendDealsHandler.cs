@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WeekendDealsHandler : MonoBehaviour
+{
+    public GameObject dealBtn;
+
+    public void OnStartWeekendDeal()
+    {
+        dealBtn.SetActive(true);
+    }
+}
