@@ -97,7 +97,7 @@ public static class Program
         m.Invoke(target, args);
     }
 
-    // The message data: "int 3", "double 2.5", "ints 0 25", "strings a b", "vector 1 2 3"; none is 0.
+    // The message data: "int 3", "double 2.5", "ints 0 25", "string a b", "strings a b", "vector 1 2 3"; none is 0.
     static object Value(string[] words)
     {
         string[] values = words.Skip(1).ToArray();
@@ -112,6 +112,8 @@ public static class Program
                 return double.Parse(values[0], CultureInfo.InvariantCulture);
             case "ints":
                 return values.Select(int.Parse).ToArray();
+            case "string":
+                return string.Join(" ", values);
             case "strings":
                 return values;
             case "vector":
