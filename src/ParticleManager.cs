@@ -7,7 +7,7 @@ public class ParticleManager : MonoBehaviour
 {
     public GameObject prefabs;
     IEnumerator coroutine;
-    void Awake()
+    void OnEnable()
     {
         MessageDispatcher.AddListener("OnParticle", OnParticle, true);
     }

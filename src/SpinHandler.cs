@@ -377,7 +377,7 @@ public class SpinHandler : MonoBehaviour
 
                 MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[rewardSends], 0f);
 
-                string[] tempString = { "Spinner", 2 + "Hours_TimeWarp" };
+                string[] tempString = { "Spinner", giveRewards[rewardSends] + "Hours_TimeWarp" };
                 MessageDispatcher.SendMessage(this, "OnGA_Report_New", tempString, 0f);
             }
 

@@ -262,7 +262,7 @@ public class StartPackScript : MonoBehaviour
 
             TimeSpan TimerEventSpan = System.TimeSpan.FromSeconds(timeEventHolder);
 
-            for (int i = 0; i < MoneyStrings.Length; i++)
+            for (int i = 0; i < TimerString.Length; i++)
             {
                 TimerString[i].GetComponent<TextMeshProUGUI>().text = ((int)TimerEventSpan.TotalHours).ToString("d2") + ":" + TimerEventSpan.Minutes.ToString("d2") + ":" + TimerEventSpan.Seconds.ToString("d2");
                 TimerStringBtn[i].GetComponent<TextMeshProUGUI>().text = ((int)TimerEventSpan.TotalHours).ToString("d2") + ":" + TimerEventSpan.Minutes.ToString("d2") + ":" + TimerEventSpan.Seconds.ToString("d2");

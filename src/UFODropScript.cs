@@ -63,7 +63,10 @@ public class UFODropScript : MonoBehaviour
         MessageDispatcher.RemoveListener("OnCancelWatchSpecialUfoOffer", OnCancelWatchSpecialUfoOffer, true);
         MessageDispatcher.RemoveListener("OnAdUpdate", OnAdUpdate, true);
         MessageDispatcher.RemoveListener("WatchSpecialUfoOffer_Fail", WatchSpecialUfoOffer_Fail, true);
-
+        UfoObj.GetComponent<Button>().onClick.RemoveAllListeners();
+        OfferPopup.transform.GetChild(5).GetComponent<Button>().onClick.RemoveAllListeners();
+        OfferPopup.transform.GetChild(4).GetComponent<Button>().onClick.RemoveAllListeners();
+        OfferPopupReward.transform.GetChild(4).GetComponent<Button>().onClick.RemoveAllListeners();
     }
     private void WatchSpecialUfoOffer_Fail(IMessage rMessage)
     {

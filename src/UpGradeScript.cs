@@ -26,6 +26,7 @@ public class UpGradeScript : MonoBehaviour
 	private int numStartCount, numUpgrade;
 	private bool OnStarChecking, OnQuickUpgrade, OnEzUpgradeTool;
 	private int[] ArrayTocheck;
+	private int[] ArrayToQuickBuy = new int[10];
 	private int numLastCout = 10;
 	private int tempNumToQuickBuy;
 	private int EzNumGetNumber;
@@ -81,6 +82,8 @@ public class UpGradeScript : MonoBehaviour
 
 	private void OnSetupCashUpgrade(IMessage rMessage)
 	{
+		// Cleared first because OnLoadMultipliers only adds and an enable sets up again.
+		GenMultipliers = new float[10];
 		OnLoadMultipliers ();
 		OnStartSetup ();
 		MessageDispatcher.SendMessage(this, "OnRestUpgradesCash",0,0f);
@@ -215,6 +218,7 @@ public class UpGradeScript : MonoBehaviour
 			// Copy of the loop index, so each button's handler keeps its own slot number.
 			int tempInt = i;
 			//-------------------------------------------
+			CashUpgradeObjectPort [i].transform.Find ("ItemBtn").GetComponent<Button> ().onClick.RemoveAllListeners ();
 			CashUpgradeObjectPort [i].transform.Find ("ItemBtn").GetComponent<Button> ().onClick.AddListener (()=>{ 
 				OnUpProfit (tempInt);
 			});
@@ -307,11 +311,14 @@ public class UpGradeScript : MonoBehaviour
 					// the first two fit (80) and 40 is skipped, so tempNumToQuickBuy is 2.
 					if (MoneyManagerObj.totalMoney - (temptotalMoney + upgradeCost [tempNum2]) >= 0) {
 						temptotalMoney += upgradeCost [tempNum2];
+						ArrayToQuickBuy [tempNumToQuickBuy] = tempNum2;
 						tempNumToQuickBuy++;
 					}
 
 					OnCanBuy = true;
-					OnEzUpgradeTool = true;
+					if (EzNumGetNumber == tempNum2) {
+						OnEzUpgradeTool = true;
+					}
 
 					MessageDispatcher.SendMessage(this, "OnShowTutorial",12,0f);
 
@@ -400,8 +407,8 @@ public class UpGradeScript : MonoBehaviour
 
 
 			// A single buy refreshes the list at once. During buy-all, the refresh waits until the
-			// last counted card is bought, because it rebuilds ArrayTocheck while the buy-all loop
-			// is still reading it.
+			// last counted card is bought, because it rebuilds ArrayTocheck and restarts the check
+			// while the buy-all loop is still running.
 			if (!OnQuickUpgrade) {
 
 				MessageDispatcher.SendMessage(this, "PopButton",1,0f);
@@ -410,7 +417,7 @@ public class UpGradeScript : MonoBehaviour
 
 			}else{
 
-				if (ArrayTocheck [tempNumToQuickBuy - 1] == numbtn) {
+				if (ArrayToQuickBuy [tempNumToQuickBuy - 1] == numbtn) {
 					OnQuickUpgrade = false;
 					MessageDispatcher.SendMessage (this, "OnRestUpgradesCash",0,0f);
 
@@ -468,8 +475,8 @@ public class UpGradeScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops the check loop first, so ArrayTocheck and tempNumToQuickBuy stay fixed while the first
-	/// tempNumToQuickBuy cards are bought.
+	/// Stops the check loop first, so ArrayToQuickBuy and tempNumToQuickBuy stay fixed while the
+	/// cards that the check counted are bought.
 	/// </summary>
 	public void OnBuyNumberToUpgrade()
 	{
@@ -483,7 +490,7 @@ public class UpGradeScript : MonoBehaviour
 			MessageDispatcher.SendMessage(this, "PopButton",1,0f);
 
 			for (int i = 0; i < tempNumToQuickBuy; i++) {
-				OnUpProfit (ArrayTocheck [i]);
+				OnUpProfit (ArrayToQuickBuy [i]);
 			}
 
 		}

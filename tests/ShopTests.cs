@@ -65,6 +65,34 @@ public class ShopTests : SceneTest
         Assert.True(Active("Upgrades/Card0"));
     }
 
+    // 1000 pays for 100 and 500; the 5000 card between them is skipped, and the check goes on.
+    [Fact]
+    public void QuickBuySkipsACardThatDoesNotFitAndChecksAgain()
+    {
+        shop.upgradeCost[1] = 5000;
+        FrameDriver.Run(3);
+        Tap("QuickBuy/QuickBuyBtn/BuyBtn");
+        FrameDriver.Run(0.1f);
+        Assert.Equal(400, Money.totalMoney);
+        Assert.Equal(new[] { true, false, true, false, false }, ES2.LoadList<bool>("UpgradeList_Earth"));
+        FrameDriver.Run(1);
+        Assert.False(Get<Button>("QuickBuy/QuickBuyBtn/BuyBtn").interactable);
+    }
+
+    // Hidden and shown again, the shop sets up again without counting a buy twice.
+    [Fact]
+    public void ShowingTheShopAgainKeepsItsBonusesAndBuysOnceATap()
+    {
+        FrameDriver.Run(3);
+        Tap("Upgrades/Card1/ItemBtn");
+        Scene.Find("Upgrades").SetActive(false);
+        Scene.Find("Upgrades").SetActive(true);
+        FrameDriver.Run(3);
+        Assert.Equal(new float[] { 0, 3, 0 }, shop.GenMultipliers.Take(3));
+        Tap("Upgrades/Card0/ItemBtn");
+        Assert.Equal(600, Money.totalMoney);
+    }
+
     [Fact]
     public void QuickBuyButtonFollowsWhatTheCheckFinds()
     {

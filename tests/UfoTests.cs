@@ -65,6 +65,18 @@ public class UfoTests : SceneTest
     }
 
     [Fact]
+    public void AUfoHiddenAndShownAgainGivesItsRewardOnce()
+    {
+        Scene.Find("UFO").SetActive(false);
+        Scene.Find("UFO").SetActive(true);
+        FlyAndTap(0, 100);
+        Tap("UFO/OfferPopup/WatchBtn");
+        Tap("UFO/OfferPopupReward/CollectBtn");
+        FrameDriver.Run(6);
+        Assert.Equal(3000, Money.totalMoney, 6);
+    }
+
+    [Fact]
     public void WithNoAdsTheOfferFallsBack()
     {
         Get<AdManagerScript>("Managers/AdManager").ifHasAdsAvailable = false;
