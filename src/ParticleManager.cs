@@ -17,7 +17,7 @@ public class ParticleManager : MonoBehaviour
     {
 
         Vector3 pos = (Vector3)rMessage.Data;
-        GameObject obj = (GameObject)GameObjectUtil.Instantiate(prefabs, pos);
+        GameObjectUtil.Instantiate(prefabs, pos);
     }
 
     void OnDisable()

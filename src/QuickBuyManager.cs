@@ -28,38 +28,28 @@ public class QuickBuyManager : MonoBehaviour
 
     private void OnEnable()
     {
-        MessageDispatcher.AddListener("OnShowQuickBuyUpgrades",
-            new MessageHandler(OnShowQuickBuyUpgrades), true);
+        MessageDispatcher.AddListener("OnShowQuickBuyUpgrades", OnShowQuickBuyUpgrades, true);
 
-        MessageDispatcher.AddListener("OnChangeStatusBuy",
-            new MessageHandler(OnChangeStatusBuy), true);
-        MessageDispatcher.AddListener("OnChangeStatusBuy_Angle",
-            new MessageHandler(OnChangeStatusBuy_Angle), true);
+        MessageDispatcher.AddListener("OnChangeStatusBuy", OnChangeStatusBuy, true);
+        MessageDispatcher.AddListener("OnChangeStatusBuy_Angle", OnChangeStatusBuy_Angle, true);
 
-        MessageDispatcher.AddListener("OnChangeStatusBuying",
-            new MessageHandler(OnChangeStatusBuying), true);
+        MessageDispatcher.AddListener("OnChangeStatusBuying", OnChangeStatusBuying, true);
 
-        MessageDispatcher.AddListener("OnChangeStatusBuying_Angle",
-            new MessageHandler(OnChangeStatusBuying_Angle), true);
+        MessageDispatcher.AddListener("OnChangeStatusBuying_Angle", OnChangeStatusBuying_Angle, true);
 
         OnActiveQuickBuy();
     }
 
     private void OnDisable()
     {
-        MessageDispatcher.RemoveListener("OnShowQuickBuyUpgrades",
-            new MessageHandler(OnShowQuickBuyUpgrades), true);
+        MessageDispatcher.RemoveListener("OnShowQuickBuyUpgrades", OnShowQuickBuyUpgrades, true);
 
-        MessageDispatcher.RemoveListener("OnChangeStatusBuy",
-            new MessageHandler(OnChangeStatusBuy), true);
-        MessageDispatcher.RemoveListener("OnChangeStatusBuying",
-            new MessageHandler(OnChangeStatusBuying), true);
+        MessageDispatcher.RemoveListener("OnChangeStatusBuy", OnChangeStatusBuy, true);
+        MessageDispatcher.RemoveListener("OnChangeStatusBuying", OnChangeStatusBuying, true);
 
-        MessageDispatcher.RemoveListener("OnChangeStatusBuy_Angle",
-            new MessageHandler(OnChangeStatusBuy_Angle), true);
+        MessageDispatcher.RemoveListener("OnChangeStatusBuy_Angle", OnChangeStatusBuy_Angle, true);
 
-        MessageDispatcher.RemoveListener("OnChangeStatusBuying_Angle",
-            new MessageHandler(OnChangeStatusBuying_Angle), true);
+        MessageDispatcher.RemoveListener("OnChangeStatusBuying_Angle", OnChangeStatusBuying_Angle, true);
     }
 
     #endregion
@@ -70,8 +60,7 @@ public class QuickBuyManager : MonoBehaviour
         {
             for (int i = 0; i < quickBuyBtn.Length; i++)
             {
-                quickBuyBtn[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text =
-                    0.ToString();
+                quickBuyBtn[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text = "0";
                 quickBuyBtn[i].transform.GetChild(1).GetComponent<Image>().color = ColorNotAvail;
                 quickBuyBtn[i].transform.GetChild(1).GetComponent<Button>().interactable = false;
             }
@@ -84,8 +73,7 @@ public class QuickBuyManager : MonoBehaviour
         {
             for (int i = 0; i < quickBuyBtn_Angle.Length; i++)
             {
-                quickBuyBtn_Angle[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text =
-                    0.ToString();
+                quickBuyBtn_Angle[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text = "0";
                 quickBuyBtn_Angle[i].transform.GetChild(1).GetComponent<Image>().color = ColorNotAvail;
                 quickBuyBtn_Angle[i].transform.GetChild(1).GetComponent<Button>().interactable = false;
             }
@@ -100,8 +88,7 @@ public class QuickBuyManager : MonoBehaviour
         {
             for (int i = 0; i < quickBuyBtn_Angle.Length; i++)
             {
-                quickBuyBtn_Angle[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text =
-                    0.ToString();
+                quickBuyBtn_Angle[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text = "0";
                 quickBuyBtn_Angle[i].transform.GetChild(1).GetComponent<Image>().color = ColorNotAvail;
                 quickBuyBtn_Angle[i].transform.GetChild(1).GetComponent<Button>().interactable = false;
             }
@@ -112,7 +99,7 @@ public class QuickBuyManager : MonoBehaviour
             for (int i = 0; i < quickBuyBtn_Angle.Length; i++)
             {
                 quickBuyBtn_Angle[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text =
-                    mainMoney.GetStringForValueNumbers(data[1]).ToString();
+                    mainMoney.GetStringForValueNumbers(data[1]);
                 quickBuyBtn_Angle[i].transform.GetChild(1).GetComponent<Image>().color = ColorAvail;
                 quickBuyBtn_Angle[i].transform.GetChild(1).GetComponent<Button>().interactable = true;
             }
@@ -127,8 +114,7 @@ public class QuickBuyManager : MonoBehaviour
         {
             for (int i = 0; i < quickBuyBtn.Length; i++)
             {
-                quickBuyBtn[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text =
-                    0.ToString();
+                quickBuyBtn[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text = "0";
                 quickBuyBtn[i].transform.GetChild(1).GetComponent<Image>().color = ColorNotAvail;
                 quickBuyBtn[i].transform.GetChild(1).GetComponent<Button>().interactable = false;
             }
@@ -139,7 +125,7 @@ public class QuickBuyManager : MonoBehaviour
             for (int i = 0; i < quickBuyBtn.Length; i++)
             {
                 quickBuyBtn[i].transform.GetChild(0).GetChild(3).GetComponent<TextMeshProUGUI>().text =
-                    mainMoney.GetStringForValueNumbers(data[1]).ToString();
+                    mainMoney.GetStringForValueNumbers(data[1]);
                 quickBuyBtn[i].transform.GetChild(1).GetComponent<Image>().color = ColorAvail;
                 quickBuyBtn[i].transform.GetChild(1).GetComponent<Button>().interactable = true;
             }

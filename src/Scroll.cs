@@ -55,7 +55,7 @@ public class Scroll : MonoBehaviour
             for (int i = 0; i < generators.Length; i++)
             {
                 double getEarning = generators[i].earningsPerCycle;
-                string convertvalue1 = getMoneyUnit.GetStringForValue(getEarning).ToString();
+                string convertvalue1 = getMoneyUnit.GetStringForValue(getEarning);
                 tText = tText + nameDisplayString[i] + " $" + convertvalue1 + " <sprite name=PriceUp> ";
             }
 
@@ -82,7 +82,7 @@ public class Scroll : MonoBehaviour
             for (int i = 0; i < generators.Length;i++)
             {
                 double getEarning = generators[i].earningsPerCycle;
-                string convertvalue1 = getMoneyUnit.GetStringForValue(getEarning).ToString();
+                string convertvalue1 = getMoneyUnit.GetStringForValue(getEarning);
                 tText = tText + nameDisplayString[i] +" $" + convertvalue1 +" <sprite name=PriceUp> ";
             }
 

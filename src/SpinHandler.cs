@@ -397,9 +397,7 @@ public class SpinHandler : MonoBehaviour
     {
         if (startSpinner)
         {
-            float elapsed = Time.deltaTime;
-
-            timeEventHolder -= elapsed;
+            timeEventHolder -= Time.deltaTime;
 
             if (timeEventHolder <= 0)
             {

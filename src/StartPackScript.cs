@@ -112,8 +112,7 @@ public class StartPackScript : MonoBehaviour
     }
 	private void OnSuccessBuyStarterPack(IMessage rMessage)
 	{
-        double num = 1*(1e9);
-		MessageDispatcher.SendMessage(this, "OnIncrementMoney", num, 0);
+		MessageDispatcher.SendMessage(this, "OnIncrementMoney", 1e9, 0);
 		timeEventHolder = 0;
 	}
     private void OnCloseStarterPack(IMessage rMessage)
@@ -221,9 +220,7 @@ public class StartPackScript : MonoBehaviour
         if (startEventTime)
         {
 
-            float elapsed = Time.deltaTime;
-
-            timeEventHolder -= elapsed;
+            timeEventHolder -= Time.deltaTime;
 
             if (timeEventHolder < 0)
             {

@@ -233,8 +233,7 @@ public class UFODropScript : MonoBehaviour
         {
             if (countdownSpawn == true && totalBal > 0)
             {
-                float t = Time.deltaTime;
-                timeShowup -= t;
+                timeShowup -= Time.deltaTime;
                 if (timeShowup < 0)
                 {
                     UfoOffered = "";

@@ -189,8 +189,7 @@ public class UnlockManager : MonoBehaviour
             }
             if (startFade)
             {
-                float elapsedTime = Time.deltaTime;
-                timeFade += (0.5f * elapsedTime);
+                timeFade += 0.5f * Time.deltaTime;
                 if (timeFade > 2f)
                 {
                     startFade = false;
