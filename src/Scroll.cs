@@ -55,8 +55,8 @@ public class Scroll : MonoBehaviour
             for (int i = 0; i < generators.Length; i++)
             {
                 double getEarning = generators[i].earningsPerCycle;
-                string convertvalue1 = getMoneyUnit.GetStringForValue(getEarning);
-                tText = tText + nameDisplayString[i] + " $" + convertvalue1 + " <sprite name=PriceUp> ";
+                string earningString = getMoneyUnit.GetStringForValue(getEarning);
+                tText = tText + nameDisplayString[i] + " $" + earningString + " <sprite name=PriceUp> ";
             }
 
             tinkerText1port.GetComponent<TextMeshProUGUI>().text = tText;
@@ -82,8 +82,8 @@ public class Scroll : MonoBehaviour
             for (int i = 0; i < generators.Length;i++)
             {
                 double getEarning = generators[i].earningsPerCycle;
-                string convertvalue1 = getMoneyUnit.GetStringForValue(getEarning);
-                tText = tText + nameDisplayString[i] +" $" + convertvalue1 +" <sprite name=PriceUp> ";
+                string earningString = getMoneyUnit.GetStringForValue(getEarning);
+                tText = tText + nameDisplayString[i] +" $" + earningString +" <sprite name=PriceUp> ";
             }
 
             tinkerText1port.GetComponent<TextMeshProUGUI>().text = tText;

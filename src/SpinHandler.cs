@@ -28,7 +28,7 @@ public class SpinHandler : MonoBehaviour
 
     bool canSpin = false;
 
-    bool hasDoneToturial = false;
+    bool hasDoneTutorial = false;
 
     bool spinAgain = false;
 
@@ -116,7 +116,7 @@ public class SpinHandler : MonoBehaviour
             var tempTutorialStats = ES2.LoadArray<bool>("TotalTutorial");
             if (tempTutorialStats[9] || tempTutorialStats[8] || tempTutorialStats[10] || tempTutorialStats[11])
             {
-                hasDoneToturial = true;
+                hasDoneTutorial = true;
                 MessageDispatcher.SendMessage(this, "OnStartSpinBtn", 0, 0.5f);
             }
         }
@@ -160,7 +160,7 @@ public class SpinHandler : MonoBehaviour
 
     public void OnCheckforSpinAgain()
     {
-        if (timeEventHolder <= 0 && hasDoneToturial && !IsSuspend && !gameObject.GetComponent<SpinnerDG>().canSpin)
+        if (timeEventHolder <= 0 && hasDoneTutorial && !IsSuspend && !gameObject.GetComponent<SpinnerDG>().canSpin)
         {
             spinAgain = true;
             for (int i = 0; i < spinAgainPopup.Length; i++)
@@ -328,15 +328,15 @@ public class SpinHandler : MonoBehaviour
 
     private void OnSpinnerGiveReward(IMessage rMessage)
     {
-        int rewardSends = (int)rMessage.Data;
+        int numReward = (int)rMessage.Data;
 
-        if (Rewards[rewardSends] == "Multiplier")
+        if (Rewards[numReward] == "Multiplier")
         {
-            TotalMultiplier = giveRewards[rewardSends];
+            TotalMultiplier = giveRewards[numReward];
             ES2.Save<double>(TotalMultiplier, "SpinMultiplier" + Application.loadedLevelName);
             OnUpdateMultiplierText();
             
-            timeEventHolder = givetimeEvent[rewardSends];
+            timeEventHolder = givetimeEvent[numReward];
             ES2.Save<float>(timeEventHolder, "SpinMultiplierTime" + Application.loadedLevelName);
 
             startSpinner = true;
@@ -347,37 +347,37 @@ public class SpinHandler : MonoBehaviour
                 SpinWheelPanel[i].transform.GetChild(0).GetChild(5).gameObject.SetActive(true);
                 SpinWheelPanel[i].transform.GetChild(0).GetChild(6).gameObject.SetActive(false);
             }
-            string[] tempString = { "Spinner", "x" + giveRewards[rewardSends] + "_Multiplier" };
+            string[] tempString = { "Spinner", "x" + giveRewards[numReward] + "_Multiplier" };
             MessageDispatcher.SendMessage(this, "OnGA_Report_New", tempString, 0f);
 
             MessageDispatcher.SendMessage(this, "OnSpinnerUpdate_", 0, 1f);
 
         }
-        else if (Rewards[rewardSends] == "Cash")
+        else if (Rewards[numReward] == "Cash")
         {
         }
-        else if (Rewards[rewardSends] == "Chips" || Rewards[rewardSends] == "TimeWarp")
+        else if (Rewards[numReward] == "Chips" || Rewards[numReward] == "TimeWarp")
         {
             Sprite rewardicon = rewardIcons[1];
             string rewardText = "";
 
-            if (Rewards[rewardSends] == "Chips")
+            if (Rewards[numReward] == "Chips")
             {
                 rewardicon = rewardIcons[1];
-                rewardText = giveRewards[rewardSends].ToString() + " Diamond";
-                MessageDispatcher.SendMessage(this, "OnIncrementGold", giveRewards[rewardSends], 0f);
+                rewardText = giveRewards[numReward].ToString() + " Diamond";
+                MessageDispatcher.SendMessage(this, "OnIncrementGold", giveRewards[numReward], 0f);
 
-                string[] tempString = { "Spinner", giveRewards[rewardSends] + "_Diamond" };
+                string[] tempString = { "Spinner", giveRewards[numReward] + "_Diamond" };
                 MessageDispatcher.SendMessage(this, "OnGA_Report_New", tempString, 0);
             }
-            else if (Rewards[rewardSends] == "TimeWarp")
+            else if (Rewards[numReward] == "TimeWarp")
             {
                 rewardicon = rewardIcons[2];
-                rewardText = giveRewards[rewardSends].ToString() + " Hours Time-Warp";
+                rewardText = giveRewards[numReward].ToString() + " Hours Time-Warp";
 
-                MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[rewardSends], 0f);
+                MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[numReward], 0f);
 
-                string[] tempString = { "Spinner", giveRewards[rewardSends] + "Hours_TimeWarp" };
+                string[] tempString = { "Spinner", giveRewards[numReward] + "Hours_TimeWarp" };
                 MessageDispatcher.SendMessage(this, "OnGA_Report_New", tempString, 0f);
             }
 

@@ -152,25 +152,25 @@ public class StartPackScript : MonoBehaviour
 
     IEnumerator OnCheckCurrencyShop()
     {
-        bool OnCheckCurreny = true;
+        bool OnCheckCurrency = true;
 
         int numIapCurrency = GameObject.Find ("GameTimer").GetComponent<IAP_Script> ().StringtempCurrency.Length;
 
-        while (OnCheckCurreny)
+        while (OnCheckCurrency)
         {
             numIapCurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().StringtempCurrency.Length;
 
             yield return new WaitForSeconds(2);
             if (numIapCurrency == 8)
             {
-                OnCheckCurreny = false;
-                OnUpdateCurreny();
+                OnCheckCurrency = false;
+                OnUpdateCurrency();
                 
             }
         }
         
     }
-    void OnUpdateCurreny()
+    void OnUpdateCurrency()
     {
 
         for (int i = 0; i < MoneyStrings.Length; i++)

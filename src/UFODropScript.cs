@@ -13,17 +13,17 @@ public class UFODropScript : MonoBehaviour
     public bool canGiveReward;
     public Sprite[] rewardIcons;
     public bool OnStart, countdownSpawn;
-    private double RewardTogive;
-    private float OrigYpost;
+    private double RewardToGive;
+    private float OrigYpos;
     public float coinWeight, gensWeight, bigcoinWeight, gens15Weight;
     private bool fromLeftToRight;
-    private Sprite IconToUsed;
+    private Sprite IconToUse;
     RectTransform rt;
 
     private void OnEnable()
     {
         rt = gameObject.GetComponent<RectTransform>();
-        OrigYpost = UfoObj.transform.localPosition.y;
+        OrigYpos = UfoObj.transform.localPosition.y;
         timeShowup = 150;
         OfferPopup.SetActive(false);
         OfferPopupReward.SetActive(false);
@@ -144,12 +144,12 @@ public class UFODropScript : MonoBehaviour
         if (UfoOffered == "RocketFuel_Big")
         {
             OfferPopupReward.transform.GetChild(0).GetComponent<Image>().sprite = rewardIcons[1];
-            OfferPopupReward.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = RewardTogive + " Gold";
+            OfferPopupReward.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = RewardToGive + " Gold";
         }
         else if (UfoOffered == "Cash_Big")
         {
             OfferPopupReward.transform.GetChild(0).GetComponent<Image>().sprite = rewardIcons[0];
-            OfferPopupReward.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().GetStringForValue(RewardTogive);
+            OfferPopupReward.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().GetStringForValue(RewardToGive);
         }
         OfferPopupReward.SetActive(true);
     }
@@ -267,7 +267,7 @@ public class UFODropScript : MonoBehaviour
             UfoOffered = "";
             if (IconSelect <= coinWeight)
             {
-                IconToUsed = rewardIcons[0];
+                IconToUse = rewardIcons[0];
                 UfoOffered = "Cash";
                 StartCoroutine(OnFlyUfoUp());
                 for (int a = 0; a < 5; a++)
@@ -279,7 +279,7 @@ public class UFODropScript : MonoBehaviour
             }
             else if (IconSelect <= coinWeight + gensWeight)
             {
-                IconToUsed = rewardIcons[1];
+                IconToUse = rewardIcons[1];
                 UfoOffered = "RocketFuel";
                 StartCoroutine(OnFlyUfoUp());
                 for (int a = 0; a < 3; a++)
@@ -291,13 +291,13 @@ public class UFODropScript : MonoBehaviour
             }
             else if (IconSelect <= coinWeight + gensWeight + bigcoinWeight)
             {
-                IconToUsed = rewardIcons[0];
+                IconToUse = rewardIcons[0];
                 UfoOffered = "Cash_Big";
                 StartCoroutine(OnGiveReward());
             }
             else if (IconSelect <= coinWeight + gensWeight + bigcoinWeight + gens15Weight)
             {
-                IconToUsed = rewardIcons[1];
+                IconToUse = rewardIcons[1];
                 UfoOffered = "RocketFuel_Big";
                 StartCoroutine(OnGiveReward());
             }
@@ -313,7 +313,7 @@ public class UFODropScript : MonoBehaviour
         Vector3 pos = RandomCircle(origin, 50.0f);
         Quaternion targetRotation = Quaternion.FromToRotation(Vector3.forward, (origin - pos));
         drop.transform.localPosition = new Vector3(UfoObj.transform.localPosition.x, pos.y - 60, pos.z);
-        drop.GetComponent<Image>().sprite = IconToUsed;
+        drop.GetComponent<Image>().sprite = IconToUse;
         drop.GetComponent<CoinScript>().nameIcon = UfoOffered;
         if (UfoOffered == "Cash")
         {
@@ -363,16 +363,16 @@ public class UFODropScript : MonoBehaviour
         if (UfoOffered == "Cash_Big")
         {
             OfferPopup.transform.GetChild(0).GetComponent<Image>().sprite = rewardIcons[0];
-            RewardTogive = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().totalMoney * 2;
+            RewardToGive = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().totalMoney * 2;
             OfferPopup.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = "Watch a short video and Gain Free Cash";
-            OfferPopup.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().GetStringForValue(RewardTogive);
+            OfferPopup.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().GetStringForValue(RewardToGive);
         }
         else if (UfoOffered == "RocketFuel_Big")
         {
             OfferPopup.transform.GetChild(0).GetComponent<Image>().sprite = rewardIcons[1];
-            RewardTogive = 15;
+            RewardToGive = 15;
             OfferPopup.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = "Watch a short video and Gain Free Gold";
-            OfferPopup.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = RewardTogive + " Gold";
+            OfferPopup.transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = RewardToGive + " Gold";
         }
         OfferPopup.SetActive(true);
     }

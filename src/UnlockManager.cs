@@ -142,7 +142,7 @@ public class UnlockManager : MonoBehaviour
 
         GenGlowingObj[gen_lvl[0]].transform.Find("GeneratorBaseGrp").transform.GetComponent<Image>().color = Color.white;
         Color tempColor = GenGlowingObj[gen_lvl[0]].transform.Find("GeneratorBaseGrp").transform.GetComponent<Image>().color;
-        GenGlowingObj[gen_lvl[0]].transform.Find("GeneratorBaseGrp").transform.GetComponent<Image>().DOColor(Color.red, 1f).SetLoops(11, LoopType.Yoyo).SetEase(Ease.Linear).OnComplete(() => MyCallback(gen_lvl[0],tempColor));
+        GenGlowingObj[gen_lvl[0]].transform.Find("GeneratorBaseGrp").transform.GetComponent<Image>().DOColor(Color.red, 1f).SetLoops(11, LoopType.Yoyo).SetEase(Ease.Linear).OnComplete(() => OnRestoreGlowColor(gen_lvl[0],tempColor));
 
         objPopupPort.SetActive(true);
         
@@ -154,7 +154,7 @@ public class UnlockManager : MonoBehaviour
         OnStartFading();
     }
 
-    void MyCallback(int numGen , Color TempColor)
+    void OnRestoreGlowColor(int numGen , Color TempColor)
     {
             GenGlowingObj[numGen].transform.Find("GeneratorBaseGrp").transform.GetComponent<Image>().color = TempColor;
       

@@ -24,13 +24,13 @@ public class UpGradeScript : MonoBehaviour
 	public Color availToBuy, notAvailToBuy;
 
 	private int numStartCount, numUpgrade;
-	private bool OnStarChecking, OnQuickUpgrade, OnEzUpgradeTool;
+	private bool OnStartChecking, OnQuickUpgrade, OnEzUpgradeTool;
 	private int[] ArrayTocheck;
 	private int[] ArrayToQuickBuy = new int[10];
 	private int numLastCout = 10;
-	private int tempNumToQuickBuy;
-	private int EzNumGetNumber;
-	private Sprite EzSpriteGet;
+	private int numToQuickBuy;
+	private int EzUpgradeNum;
+	private Sprite EzUpgradeSprite;
 
 	public bool hasAvailableToBuy;
 	public List<bool> StatusList;
@@ -73,7 +73,7 @@ public class UpGradeScript : MonoBehaviour
 
 	void OnDisable()
 	{
-		OnStarChecking = false;
+		OnStartChecking = false;
 		MessageDispatcher.RemoveListener("OnRestUpgradesCash",OnRestUpgrades,true);
 		MessageDispatcher.RemoveListener("OnResetAllData",OnResetAllData,true);
 		MessageDispatcher.RemoveListener("OnSetupCashUpgrade",OnSetupCashUpgrade,true);
@@ -136,7 +136,7 @@ public class UpGradeScript : MonoBehaviour
 	private void OnResetAllData(IMessage rMessage)
 	{
 		numUpgrade = 0;
-		OnStarChecking = false;
+		OnStartChecking = false;
 
 		if (ES2.Exists ("TotalUpgrades")) {
 			ES2.Save (numUpgrade, "TotalUpgrades");
@@ -273,7 +273,7 @@ public class UpGradeScript : MonoBehaviour
 
 		System.Array.Resize (ref ArrayTocheck, numCount);
 
-		OnStarChecking = true;
+		OnStartChecking = true;
 		StartCoroutine (OnCheckBuy ());
 
 	}
@@ -282,47 +282,47 @@ public class UpGradeScript : MonoBehaviour
 	IEnumerator OnCheckBuy()
 	{
 
-		while (OnStarChecking) {
+		while (OnStartChecking) {
 
 			// Affordability is rechecked every 0.8 seconds.
 			yield return new WaitForSeconds (0.8f);
 
 			bool OnCanBuy = false;
-			double temptotalMoney = 0;
+			double quickBuyCost = 0;
 
-			tempNumToQuickBuy = 0;
+			numToQuickBuy = 0;
 
 			for (int i = 0; i < ArrayTocheck.Length; i++) {
 
-				int tempNum2 = ArrayTocheck [i];
+				int numCard = ArrayTocheck [i];
 
 				// The first shown card becomes the one-tap target unless a target is already
 				// marked affordable.
 				if (i == 0 && !OnEzUpgradeTool) {
 
-					EzNumGetNumber = tempNum2;
-					EzSpriteGet =  CashUpgradeObjectPort [tempNum2].transform.Find ("ItemBgGrp/Icon").GetComponent<Image>().sprite;
+					EzUpgradeNum = numCard;
+					EzUpgradeSprite =  CashUpgradeObjectPort [numCard].transform.Find ("ItemBgGrp/Icon").GetComponent<Image>().sprite;
 
 				}
 
-				if (MoneyManagerObj.totalMoney >= upgradeCost [tempNum2]) {
+				if (MoneyManagerObj.totalMoney >= upgradeCost [numCard]) {
 
 					// Keeps a running total in card order. With 100 money and costs 30, 50, 40,
-					// the first two fit (80) and 40 is skipped, so tempNumToQuickBuy is 2.
-					if (MoneyManagerObj.totalMoney - (temptotalMoney + upgradeCost [tempNum2]) >= 0) {
-						temptotalMoney += upgradeCost [tempNum2];
-						ArrayToQuickBuy [tempNumToQuickBuy] = tempNum2;
-						tempNumToQuickBuy++;
+					// the first two fit (80) and 40 is skipped, so numToQuickBuy is 2.
+					if (MoneyManagerObj.totalMoney - (quickBuyCost + upgradeCost [numCard]) >= 0) {
+						quickBuyCost += upgradeCost [numCard];
+						ArrayToQuickBuy [numToQuickBuy] = numCard;
+						numToQuickBuy++;
 					}
 
 					OnCanBuy = true;
-					if (EzNumGetNumber == tempNum2) {
+					if (EzUpgradeNum == numCard) {
 						OnEzUpgradeTool = true;
 					}
 
 					MessageDispatcher.SendMessage(this, "OnShowTutorial",12,0f);
 
-					if (CashUpgradeObjectPort [tempNum2].transform.Find ("ItemBtn").GetComponent<Image> ().color == notAvailToBuy && CashUpgradeObjectPort [tempNum2].activeSelf) {
+					if (CashUpgradeObjectPort [numCard].transform.Find ("ItemBtn").GetComponent<Image> ().color == notAvailToBuy && CashUpgradeObjectPort [numCard].activeSelf) {
 						MessageDispatcher.SendMessage (this, "OnTriggerMenuNotifyOn", 11, 0f);
 					}
 
@@ -334,14 +334,14 @@ public class UpGradeScript : MonoBehaviour
 					}
 					//=========================
 
-					CashUpgradeObjectPort [tempNum2].transform.Find ("ItemBtn").GetComponent<Image> ().color = availToBuy;
+					CashUpgradeObjectPort [numCard].transform.Find ("ItemBtn").GetComponent<Image> ().color = availToBuy;
 
 				} else {
 
-					if (EzNumGetNumber == tempNum2) {
+					if (EzUpgradeNum == numCard) {
 						OnEzUpgradeTool = false;
 					}
-					CashUpgradeObjectPort [tempNum2].transform.Find ("ItemBtn").GetComponent<Image> ().color = notAvailToBuy;
+					CashUpgradeObjectPort [numCard].transform.Find ("ItemBtn").GetComponent<Image> ().color = notAvailToBuy;
 
 				}
 					
@@ -351,7 +351,7 @@ public class UpGradeScript : MonoBehaviour
 			if (ES2.Exists ("OnShowEzBuyUpgrades_" + MoneyManagerObj.worldName)) {
 
 				// Payload is [1 if the one-tap target is affordable else 0, its profit value].
-				double[] numBackEzBuy = new double[]{ 1, numProfit_1[EzNumGetNumber]};
+				double[] numBackEzBuy = new double[]{ 1, numProfit_1[EzUpgradeNum]};
 
 				if (OnEzUpgradeTool) {
 					numBackEzBuy [0] = 1;
@@ -359,21 +359,21 @@ public class UpGradeScript : MonoBehaviour
 					numBackEzBuy [0] = 0;
 				}
 
-				MessageDispatcher.SendMessage (this, "OnChangeIconEzBuy", EzSpriteGet,0f);
+				MessageDispatcher.SendMessage (this, "OnChangeIconEzBuy", EzUpgradeSprite,0f);
 				MessageDispatcher.SendMessage (this, "OnChangeStatusEzBuy", numBackEzBuy,0f);
 
 			}
 
 
-			if (tempNumToQuickBuy >= 1) {
+			if (numToQuickBuy >= 1) {
 
 				// Payload is [1 if anything fits else 0, total cost of the cards counted].
-				double[] backNum = new double[]{ 1, temptotalMoney };
+				double[] backNum = new double[]{ 1, quickBuyCost };
 
 				MessageDispatcher.SendMessage (this, "OnChangeStatusBuy", backNum,0f);
 				
 			} else {
-				double[] backNum = new double[]{ 0, temptotalMoney };
+				double[] backNum = new double[]{ 0, quickBuyCost };
 
 				MessageDispatcher.SendMessage (this, "OnChangeStatusBuy", backNum,0f);
 			}
@@ -384,7 +384,7 @@ public class UpGradeScript : MonoBehaviour
 			}
 
 
-			yield return OnStarChecking;
+			yield return OnStartChecking;
 
 		}
 
@@ -417,7 +417,7 @@ public class UpGradeScript : MonoBehaviour
 
 			}else{
 
-				if (ArrayToQuickBuy [tempNumToQuickBuy - 1] == numbtn) {
+				if (ArrayToQuickBuy [numToQuickBuy - 1] == numbtn) {
 					OnQuickUpgrade = false;
 					MessageDispatcher.SendMessage (this, "OnRestUpgradesCash",0,0f);
 
@@ -475,21 +475,21 @@ public class UpGradeScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops the check loop first, so ArrayToQuickBuy and tempNumToQuickBuy stay fixed while the
+	/// Stops the check loop first, so ArrayToQuickBuy and numToQuickBuy stay fixed while the
 	/// cards that the check counted are bought.
 	/// </summary>
 	public void OnBuyNumberToUpgrade()
 	{
 		if (!OnQuickUpgrade) {
 
-			OnStarChecking = false;
+			OnStartChecking = false;
 			OnQuickUpgrade = true;
 
 			MessageDispatcher.SendMessage(this,"OnTapGA_Report","AllOnBuy_Cash",0f);
 			MessageDispatcher.SendMessage (this, "OnChangeStatusBuying", 0,0f);
 			MessageDispatcher.SendMessage(this, "PopButton",1,0f);
 
-			for (int i = 0; i < tempNumToQuickBuy; i++) {
+			for (int i = 0; i < numToQuickBuy; i++) {
 				OnUpProfit (ArrayToQuickBuy [i]);
 			}
 
@@ -507,7 +507,7 @@ public class UpGradeScript : MonoBehaviour
 
 
 		if (OnEzUpgradeTool) {
-			OnUpProfit (EzNumGetNumber);
+			OnUpProfit (EzUpgradeNum);
 		}
 	}
 }
